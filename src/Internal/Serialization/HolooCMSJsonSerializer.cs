@@ -18,6 +18,12 @@ internal sealed class HolooCMSJsonSerializer : IHolooCMSJsonSerializer
 
     private static readonly JsonSerializerOptions ResponseOptions = CreateResponseOptions();
 
+    /// <summary>
+    /// Replies are parsed into a document before the serializer sees them, so the document must
+    /// accept the trailing commas that ResponseOptions allows.
+    /// </summary>
+    private static readonly JsonDocumentOptions DocumentOptions = new() { AllowTrailingCommas = true };
+
     public string Serialize<T>(T value)
     {
         return JsonSerializer.Serialize(value, RequestOptions);
@@ -75,7 +81,7 @@ internal sealed class HolooCMSJsonSerializer : IHolooCMSJsonSerializer
         {
             // The document is disposed when the try block ends, so the callback must finish with
             // root before it returns.
-            using var document = JsonDocument.Parse(rawResponse);
+            using var document = JsonDocument.Parse(rawResponse, DocumentOptions);
             var root = UnwrapResponse(document.RootElement);
             var response = deserialize(root);
             // RawResponse holds the full return string, not the unwrapped part.
@@ -111,7 +117,7 @@ internal sealed class HolooCMSJsonSerializer : IHolooCMSJsonSerializer
                 throw new JsonException("The JSON string response was empty.");
             }
 
-            using var embeddedDocument = JsonDocument.Parse(embeddedResponse);
+            using var embeddedDocument = JsonDocument.Parse(embeddedResponse, DocumentOptions);
             // Clone is required because embeddedDocument is disposed on return. Without it, the
             // element would point into released memory.
             return UnwrapResponse(embeddedDocument.RootElement).Clone();
