@@ -57,6 +57,7 @@ internal sealed class SoapFault(string message) : Exception(message);
 internal sealed class CmsState(Seed seed)
 {
     private const string OrderPhrase = "سفارش با شماره";
+    private readonly Lock _gate = new();
     private readonly HashSet<string> _referenceIds = [];
     private readonly Dictionary<string, Article> _articles = seed.Articles.ToDictionary(article => article.Code);
     private readonly Dictionary<string, SerialRecord> _serials = seed.Serials.ToDictionary(serial => serial.Serial);
@@ -67,7 +68,7 @@ internal sealed class CmsState(Seed seed)
 
     public string Answer(string operation, Dictionary<string, string> parameters)
     {
-        lock (this)
+        lock (_gate)
         {
             string Get(string name) => parameters.GetValueOrDefault(name) ?? string.Empty;
             if (operation == "GetReferenceId")
