@@ -61,7 +61,7 @@ internal sealed class CmsState(Seed seed)
     private readonly HashSet<string> _referenceIds = [];
     private readonly Dictionary<string, Article> _articles = seed.Articles.ToDictionary(article => article.Code);
     private readonly Dictionary<string, SerialRecord> _serials = seed.Serials.ToDictionary(serial => serial.Serial);
-    private readonly Dictionary<string, (decimal Total, string Serial)> _quotes = [];
+    private readonly Dictionary<string, decimal> _quotes = [];
     private readonly Dictionary<(string Uuid, string BillCode), int> _payments = [];
     private int _lastOrder = 5000;
     private int _lastSerial = 2000;
@@ -116,15 +116,15 @@ internal sealed class CmsState(Seed seed)
 
         var uuid = Guid.NewGuid().ToString();
         var total = lines.Sum(line => line.Price);
-        _quotes[uuid] = (total, serial.Serial);
+        _quotes[uuid] = total;
         return Json(new { Result = true, Uuid = uuid, SumPrice = total, TotalPrice = total, SerialInfo = serial, Article = lines });
     }
 
     private string Pay(string uuid, string billCode, string payablePrice)
     {
-        if (!_quotes.TryGetValue(uuid, out var quote) ||
+        if (!_quotes.TryGetValue(uuid, out var total) ||
             !decimal.TryParse(payablePrice, NumberStyles.Float, CultureInfo.InvariantCulture, out var price) ||
-            price != quote.Total)
+            price != total)
         {
             return Json(new { Result = false, Message = "No quote with this uuid and total." });
         }
@@ -136,13 +136,14 @@ internal sealed class CmsState(Seed seed)
 
     private string SellWithPayment(string softCode, string newKits, string partyJson, string agencyCode)
     {
-        var lines = _articles.ContainsKey(softCode) ? Lines(softCode, newKits) : null;
+        var lines = Lines(softCode, newKits);
         if (lines is null)
         {
             return Json(new { Result = false, Message = $"Software '{softCode}' or a kit is not known." });
         }
 
-        var partyName = JsonDocument.Parse(partyJson).RootElement.TryGetProperty("partyName", out var name)
+        using var party = JsonDocument.Parse(partyJson);
+        var partyName = party.RootElement.TryGetProperty("partyName", out var name)
             ? name.GetString() ?? string.Empty
             : string.Empty;
         var serial = new SerialRecord($"S-{++_lastSerial}", softCode, agencyCode, partyName);
@@ -162,7 +163,8 @@ internal sealed class CmsState(Seed seed)
             return $"error 1 :: Serial '{serial}' is not known.";
         }
 
-        foreach (var line in JsonDocument.Parse(invoiceJson).RootElement.GetProperty("factor").EnumerateArray())
+        using var invoice = JsonDocument.Parse(invoiceJson);
+        foreach (var line in invoice.RootElement.GetProperty("factor").EnumerateArray())
         {
             var productId = line.GetProperty("productId").GetString() ?? string.Empty;
             if (!_articles.ContainsKey(productId))
