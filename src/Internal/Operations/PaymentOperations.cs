@@ -36,10 +36,10 @@ internal sealed class PaymentOperations(IAuthenticatedSoapInvoker soapInvoker, I
                 [
                     new SoapParameter("Serial", request.Serial),
                     SoapParameter.From("CompanyId", request.CompanyId),
-                    SoapParameter.From("IsTamdid", request.IsRenewal != false ? 1 : 0),
+                    SoapParameter.From("IsTamdid", request.IsRenewal ? 1 : 0),
                     SoapParameter.From("IsNewVer", request.IsNewVersion),
                     new SoapParameter("NewKits", request.NewKits),
-                    SoapParameter.From("isNeedCD", request.NeedCd != false ? 1 : 0),
+                    SoapParameter.From("isNeedCD", request.NeedCd ? 1 : 0),
                     new SoapParameter("params", paymentParameters),
                     SoapParameter.From("Installment", request.Installment)
                 ],
