@@ -64,8 +64,7 @@ internal static class HolooCMSOptionsValidator
         // The three reference-ID parts must be non-null and not whitespace-only. The thrown
         // exception names the offending property.
         ArgumentException.ThrowIfNullOrWhiteSpace(options.ReferenceIdPrefix);
-        ArgumentException
-            .ThrowIfNullOrWhiteSpace(options.ReferenceIdSeparator);
+        ArgumentException.ThrowIfNullOrWhiteSpace(options.ReferenceIdSeparator);
         ArgumentException.ThrowIfNullOrWhiteSpace(options.ReferenceIdSuffix);
 
         // Uri is immutable and the other members are values or strings, so the copy shares nothing
